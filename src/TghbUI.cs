@@ -67,4 +67,9 @@ public class TghbUI : MonoBehaviour
     {
         gameObject.SetActive(false);
     }
+
+    private void hideTip()
+    {
+        NWLoading.instance.HideTip();
+    }
 }

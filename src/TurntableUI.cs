@@ -49,7 +49,7 @@ public class TurntableUI : MonoBehaviour {
         if (times <= 0)
         {
             transform.Find("turntable").Find("CJButton").GetComponent<Button>().interactable = false;
-            transform.Find("turntable").Find("CJButton").GetComponent<Image>().sprite = Resources.Load("Texture/TurnTable/zp_btn_3", typeof(Sprite)) as Sprite;
+            transform.Find("turntable").Find("CJButton").GetComponent<Image>().sprite = Resources.Load("Textures/TurnTable/zp_btn_3", typeof(Sprite)) as Sprite;
         }
         transform.Find("turntable").Find("pan").GetChild(0).GetComponent<Animator>().speed=0.0f;
     }
@@ -190,7 +190,7 @@ public class TurntableUI : MonoBehaviour {
                 if (times <= 0)
                 {
                     transform.Find("turntable").Find("CJButton").GetComponent<Button>().interactable = false;
-                    transform.Find("turntable").Find("CJButton").GetComponent<Image>().sprite = Resources.Load("Texture/TurnTable/zp_btn_3", typeof(Sprite)) as Sprite;
+                    transform.Find("turntable").Find("CJButton").GetComponent<Image>().sprite = Resources.Load("Textures/TurnTable/zp_btn_3", typeof(Sprite)) as Sprite;
                 }
             }
             else

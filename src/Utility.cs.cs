@@ -192,6 +192,7 @@ public static class Utility
 
     public static void getRewardList()
     {
+        rewardList.Clear();
         for (int i = 0; i < WxApi.dataConfig.Count; i++)
         {
             if (WxApi.dataConfig[i]["config_key"].ToString() == "front_activity_prize")

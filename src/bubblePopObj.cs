@@ -59,4 +59,9 @@ public class bubblePopObj : MonoBehaviour
     {
         gameObject.SetActive(false);
     }
+
+    private void hideTip()
+    {
+        NWLoading.instance.HideTip();
+    }
 }
