@@ -52,7 +52,7 @@ namespace Example
         {
             string[] parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             string command = parts[0];
-            GameObject target = parts.Length > 1 && command != "wait" ? GameObject.Find(parts[1]) : null;
+            GameObject target = parts.Length > 1 && command != "wait" ? Resolve(parts[1]) : null;
             if (parts.Length > 1 && command != "wait" && target == null)
             {
                 Console.WriteLine("not found: " + parts[1]);
@@ -98,7 +98,42 @@ namespace Example
             {
                 if (text.text != "") Console.WriteLine(path + ": " + text.text.Replace("\n", "\\n"));
             }
-            for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), path + "/" + t.GetChild(i).name);
+            for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), path + "/" + Label(t.GetChild(i)));
+        }
+
+        /// <summary>The child's name, with "#k" when k siblings before it share that name.</summary>
+        static string Label(Transform t)
+        {
+            int before = 0, same = 0;
+            for (int i = 0; i < t.parent.childCount; i++)
+            {
+                if (t.parent.GetChild(i).name != t.name) continue;
+                if (t.parent.GetChild(i) == t) before = same;
+                same++;
+            }
+            return same > 1 ? t.name + "#" + before : t.name;
+        }
+
+        /// <summary>Finds a path as show prints it, from an active root, never making objects.</summary>
+        static GameObject Resolve(string path)
+        {
+            string[] parts = path.Split('/');
+            foreach (GameObject root in Host.Roots)
+            {
+                if (root.name != parts[0] || !root.activeSelf) continue;
+                Transform cur = root.transform;
+                for (int p = 1; p < parts.Length && cur != null; p++)
+                {
+                    Transform next = null;
+                    for (int i = 0; i < cur.childCount && next == null; i++)
+                    {
+                        if (Label(cur.GetChild(i)) == parts[p] || cur.GetChild(i).name == parts[p]) next = cur.GetChild(i);
+                    }
+                    cur = next;
+                }
+                if (cur != null) return cur.gameObject;
+            }
+            return null;
         }
     }
 }

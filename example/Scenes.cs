@@ -180,6 +180,7 @@ namespace Example
             game.content1 = Node(g, "mid/choose/content1").transform;
             game.content2 = Node(g, "mid/choose/content2").transform;
             Node(g, "mid/btnNode/signBtn/redDot", false);
+            Node(g, "bottom/Btn/redpacketBtn/progressPre/fill").AddComponent<Image>().fillAmount = 0;
             Script<TimeCouting>(g, "top/power");
 
             for (int i = 0; i < panels.Length; i++) Node(c, panelNames[i]).AddComponent(panels[i]);
