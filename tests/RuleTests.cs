@@ -1,0 +1,192 @@
+using System;
+using System.Reflection;
+using AnyThinkAds.Api;
+using LitJson;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The rules and error paths that the jobs rest on.</summary>
+    public class RuleTests
+    {
+        static string Withdraw(int id, int level)
+        {
+            string msg = null;
+            WxApi.Withdraw(id, s => msg = s["msg"].ToString(), level);
+            Host.Step(3);
+            return msg;
+        }
+
+        [Fact]
+        public void WithdrawRefusesUnknownUsedUpTooLowAndUnpaid150()
+        {
+            using (Game game = new Game())
+            {
+                game.LogIn();
+                Assert.Equal("提现档位不存在", Withdraw(999, 50));
+                Assert.Equal("通关数不足，请先完成任务", Withdraw(22, 4));
+                Assert.Equal("提现成功", Withdraw(22, 5));
+                Assert.Equal("该档位提现次数已用完", Withdraw(22, 5));
+                Assert.Equal("余额不足", Withdraw(26, 5));
+                game.User.VirtualCoin = 15100;
+                Assert.Equal("提现成功", Withdraw(26, 5));
+                Assert.Equal(100, PlayerPrefs.GetInt("virtual_coin"));
+            }
+        }
+
+        [Fact]
+        public void RealNameRefusesAnEmptyName()
+        {
+            using (Game game = new Game(data: d => Data.Config(d, "front_real_register_switch", "True")))
+            {
+                game.LogIn();
+                game.Find("Canvas/bg/smrzObj/kuang/idcard/InputField").GetComponent<InputField>().text = "110101199003071234";
+                game.Tap("Canvas/bg/smrzObj/kuang/submitBtn");
+                Assert.Equal("请输入真实姓名", game.Text("NWLoading/Canvas/tip/Text"));
+                Assert.False(game.User.IsRealName);
+
+                // not forced: closing goes on into GameScene
+                game.Tap("Canvas/bg/smrzObj/closeBtn");
+                game.Wait(1);
+                Assert.True(game.Active("Canvas/gameObj"));
+            }
+        }
+
+        [Fact]
+        public void WheelRefusalFromTheServerShowsItsMessage()
+        {
+            using (Game game = new Game())
+            {
+                game.LogIn();
+                game.Call("Canvas/gameObj", "turntableBtnCB");
+                game.User.WheelUsed = 10;
+                game.Call("Canvas/turntableObj", "CJPointUp");
+                game.WatchVideo();
+                Assert.Equal("今日抽奖次数已用完", game.Text("NWLoading/Canvas/tip/Text"));
+                Assert.False(game.Active("Canvas/rewardObj"));
+            }
+        }
+
+        [Fact]
+        public void RewardedVideoDailyCapShowsATipAndShowsNoAd()
+        {
+            using (Game game = new Game())
+            {
+                game.LogIn();
+                VideoTopOn video = TopOn.instance.vidSce;
+                video.showVideo();
+                Host.Step(5);
+                PlayerPrefs.SetInt("vTimes", 49);
+                video.showVideo();
+                Host.Step(5);
+                Assert.Equal(50, PlayerPrefs.GetInt("vTimes"));
+                int shows = game.Logged("[TopOn] showAd");
+                video.showVideo();
+                Assert.Equal("广告准备中，请稍候", game.Text("NWLoading/Canvas/tip/Text"));
+                Assert.Equal(shows, game.Logged("[TopOn] showAd"));
+                game.Wait(1.1f);
+                Assert.False(game.Active("NWLoading/Canvas/tip"));
+
+                // a new day starts the count again
+                PlayerPrefs.SetFloat("lastDay", 0);
+                video.showVideo();
+                Assert.Equal(1, PlayerPrefs.GetInt("vTimes"));
+            }
+        }
+
+        [Fact]
+        public void VideoClosedUnwatchedOrNotReadyTipsAndReloads()
+        {
+            using (Game game = new Game())
+            {
+                game.LogIn();
+                var listener = (ATRewardedVideoListener)typeof(VideoTopOn).GetField("callbackListener", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                PlayerPrefs.SetString("sptj", "zp");
+                int loads = game.Logged("[TopOn] loadVideoAd");
+                listener.onRewardedVideoAdPlayClosed("p", false, null);
+                Assert.Equal("需要观看完视频才可提现成功", game.Text("NWLoading/Canvas/tip/Text"));
+                Assert.Equal("zp", PlayerPrefs.GetString("sptj"));
+                game.Wait(1.1f);
+                Assert.False(game.Active("NWLoading/Canvas/tip"));
+                Assert.Equal(loads + 1, game.Logged("[TopOn] loadVideoAd"));
+
+                // shown twice in one frame: the second finds no ad ready
+                TopOn.instance.vidSce.showVideo();
+                TopOn.instance.vidSce.showVideo();
+                Host.Step(2);
+                Assert.Equal("视频准备中，请重试", game.Text("NWLoading/Canvas/tip/Text"));
+            }
+        }
+
+        [Fact]
+        public void SameDayChecksResetOnANewDayOnly()
+        {
+            using (new Game())
+            {
+                Assert.False(Utility.isZPSameDay());
+                Assert.True(Utility.isZPSameDay());
+                PlayerPrefs.SetString("txlastDay", DateTime.Now.AddDays(-1).ToString());
+                Assert.False(Utility.isTXSameDay());
+                Assert.Equal(DateTime.Now.Date, DateTime.Parse(PlayerPrefs.GetString("txlastDay")).Date);
+                PlayerPrefs.SetString("getSPlastDay", DateTime.Now.AddDays(2).ToString());
+                Assert.True(Utility.isgetSPSameDay());
+            }
+        }
+
+        [Fact]
+        public void PlayerPrefsXDefaultsAndEmptyArrays()
+        {
+            using (new Game())
+            {
+                Assert.Equal(new[] { 7, 7, 7 }, PlayerPrefsX.GetIntArray("none", 7, 3));
+                Assert.Empty(PlayerPrefsX.GetIntArray("none"));
+                Assert.False(PlayerPrefsX.SetIntArray("none"));
+                Assert.False(PlayerPrefs.HasKey("none"));
+                Assert.Equal(new[] { true, true }, PlayerPrefsX.GetBoolArray("none", true, 2));
+                Assert.Equal(new[] { 0.5f }, PlayerPrefsX.GetFloatArray("none", 0.5f, 1));
+                Assert.Equal(new[] { "x", "x" }, PlayerPrefsX.GetStringArray("none", "x", 2));
+                Assert.Equal(Vector3.zero.x, PlayerPrefsX.GetVector3("none").x);
+                PlayerPrefsX.SetFloatArray("short", 1f);
+                Assert.Equal(0f, PlayerPrefsX.GetVector3("short").x);
+            }
+        }
+
+        [Fact]
+        public void RewardLevelsParseAndVersionsCompare()
+        {
+            using (new Game())
+            {
+                WxApi.dataConfig = JsonMapper.ToObject("[{\"config_key\":\"front_red_reward_levels\",\"config_val\":[\"[7, 1.5]\",\"[12, 0.25]\"]}]");
+                Utility.gethbtxArr();
+                Assert.Equal(new[] { 7, 12 }, Utility.levelList);
+                Assert.Equal(new[] { 1.5f, 0.25f }, Utility.amountList);
+                Assert.Equal(100, Utility.versionToInt("1.0.0"));
+                Assert.True(Utility.versionToInt("0.9.9") < Utility.versionToInt("1.0.0"));
+            }
+        }
+
+        [Fact]
+        public void FragmentsFromVideosStopAtFiveADay()
+        {
+            using (Game game = new Game())
+            {
+                game.LogIn();
+                WxApi.is_select_good = true;
+                PlayerPrefs.SetString("getSPlastDay", DateTime.Now.ToString());
+                PlayerPrefs.SetInt("getSPTimes", 0);
+                game.Call("Canvas/gameObj", "exchangeBtnCB");
+                Assert.Equal("0", game.Find("Canvas/exchangeObj").GetComponent<ExchangeUI>().content.GetChild(1).Find("rest/restNum").GetComponent<Text>().text);
+                game.Call("Canvas/exchangeObj", "getJigsawBtnCB");
+                Assert.Equal("今日碎片已领取完，请明天再来", game.Text("NWLoading/Canvas/tip/Text"));
+                Assert.Equal(0, game.User.Voucher);
+
+                game.Call("Canvas/exchangeObj", "backBtnCB");
+                PlayerPrefs.SetString("getSPlastDay", DateTime.Now.AddDays(-1).ToString());
+                game.Call("Canvas/gameObj", "exchangeBtnCB");
+                Assert.Equal(5, PlayerPrefs.GetInt("getSPTimes"));
+            }
+        }
+    }
+}
