@@ -109,9 +109,11 @@ namespace Tests
                 Assert.Equal(3, game.User.ChosenGoodId);
                 Assert.Equal(WxApi.shopActivityGoodListData[2]["goods_name"].ToString(), content.GetChild(0).Find("rewardName").GetComponent<Text>().text);
 
+                game.Call("Canvas/exchangeObj", "backBtnCB");
+                game.Call("Canvas/gameObj", "exchangeBtnCB");
                 game.Call("Canvas/exchangeObj", "ruleBtnCB");
                 string rules = game.Text("Canvas/exchangeObj/bg/rule/Panel/Text");
-                Assert.Contains(Utility.rewardList[0], rules);
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(rules, Utility.rewardList[0]));
                 Assert.Empty(game.Errors);
             }
         }

@@ -188,5 +188,26 @@ namespace Tests
                 Assert.Equal(5, PlayerPrefs.GetInt("getSPTimes"));
             }
         }
+
+        [Fact]
+        public void RefusedVideoRewardsShowTheServersMessageForASecond()
+        {
+            using (Game game = new Game())
+            {
+                game.LogIn();
+                game.Server.Users.Clear();
+                foreach (string panel in new[] { "tgjlPopObj", "bubblePopObj" })
+                {
+                    game.Find("Canvas/" + panel).SetActive(true);
+                    game.Call("Canvas/" + panel, "openBtnCB");
+                    game.WatchVideo();
+                    Assert.Equal("登录已失效，请重新登录", game.Text("NWLoading/Canvas/tip/Text"));
+                    Assert.False(game.Active("Canvas/" + panel));
+                    game.Wait(1.1f);
+                    Assert.False(game.Active("NWLoading/Canvas/tip"));
+                }
+                Assert.Empty(game.Errors);
+            }
+        }
     }
 }

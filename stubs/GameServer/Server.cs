@@ -43,8 +43,6 @@ namespace GameServer
         public int SignDays;
         public DateTime WheelDay;
         public int WheelUsed;
-        public Dictionary<string, int> FragmentTaskToday = new Dictionary<string, int>();
-        public DateTime FragmentDay;
     }
 
     public class Server
@@ -364,7 +362,6 @@ namespace GameServer
                 IsNewUser = true,
                 Level = 1,
                 WheelDay = Today,
-                FragmentDay = Today,
             };
             Users[u.Token] = u;
             return Ok(new JsonObject { ["token"] = u.Token, ["user"] = UserInfo(u) });
@@ -496,15 +493,6 @@ namespace GameServer
             int v = Int(task["voucher"]);
             u.Voucher += v;
             u.Records.Add(new VoucherRecord { TaskName = Text(task["name"]), CreatedAt = Now(), Voucher = v });
-            if (u.FragmentDay.Date != Today)
-            {
-                u.FragmentDay = Today;
-                u.FragmentTaskToday.Clear();
-            }
-            string key = Int(task["id"]).ToString(CultureInfo.InvariantCulture);
-            int count;
-            u.FragmentTaskToday.TryGetValue(key, out count);
-            u.FragmentTaskToday[key] = count + 1;
             return Ok(Totals(u, new JsonObject { ["task_voucher"] = v }), "领取成功");
         }
 

@@ -214,8 +214,6 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        internal static string activeScene;
-
         /// <summary>Swaps to the scene on the next frame; roots not kept by DontDestroyOnLoad are destroyed.</summary>
         public static void LoadScene(string sceneName) { Host.pendingScene = sceneName; }
 

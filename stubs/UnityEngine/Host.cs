@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -19,7 +18,6 @@ namespace UnityEngine
 
         public static float Time { get; private set; }
         public static IEnumerable<GameObject> Roots { get { return roots.ToArray(); } }
-        public static int FrameCount { get; private set; }
 
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
@@ -69,7 +67,6 @@ namespace UnityEngine
 
         static void Frame()
         {
-            FrameCount++;
             Time += FrameTime;
             foreach (WWW www in requests.ToArray()) www.Finish();
             requests.Clear();
@@ -156,7 +153,6 @@ namespace UnityEngine
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
                 return;
             }
-            SceneManager.activeScene = name;
             List<GameObject> before = new List<GameObject>(roots);
             building++;
             try { build(); }
