@@ -1,6 +1,5 @@
 using System;
 using AnyThinkAds.Api;
-using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -86,33 +85,12 @@ public class TaskUI : MonoBehaviour
         TopOn.instance.vidSce.showVideo();
     }
 
+    /// <summary>
+    /// 红包任务视频回调：与现金选项相同，领金币后弹出奖励
+    /// </summary>
     public void hbrwjl(ATCallbackInfo callbackInfo)
     {
-        //存入广告信息
-        JsonData json = new JsonData();
-        json["network_firm_id"] = callbackInfo.network_firm_id;
-        json["network_placement_id"] = callbackInfo.network_placement_id;
-        json["adsource_price"] = callbackInfo.adsource_price;
-        json["publisher_revenue"] = callbackInfo.publisher_revenue;
-        json["liudehua"] = callbackInfo.reward_custom_data;
-        WxApi.vedioReward(json, (JsonData s) =>
-        {
-            if (s["code"].ToString() == "0")
-            {
-                PlayerPrefs.SetInt("toReward", Convert.ToInt32(s["data"]["reward_virtual_coin"].ToString()));
-                transform.parent.Find("rewardObj").gameObject.SetActive(true);
-            }
-            else
-            {
-                NWLoading.instance.showTip(s["msg"].ToString());
-                Invoke("hideTip", 1.0f);
-            }
-        });
-    }
-
-    private void hideTip()
-    {
-        NWLoading.instance.HideTip();
+        transform.parent.Find("gameObj").GetComponent<GameUI>().xjxxjl(callbackInfo);
     }
 
     public void closeBtnCB()

@@ -185,6 +185,7 @@ namespace Tests
             Host.Reset();
             Server.Stop();
             if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+            Assert.True(Errors.Count == 0, string.Join("\n", Errors));
         }
     }
 }

@@ -39,7 +39,6 @@ namespace Tests
                 game.Wait(2);
                 Assert.True(game.Active("Canvas/resultObj"));
                 Assert.True(game.Active("Canvas/tgjlPopObj"));
-                Assert.Empty(game.Errors);
             }
         }
 
@@ -104,7 +103,6 @@ namespace Tests
                 Assert.Equal("拼图+1", game.Text("Canvas/jigsawRewardObj/kuang/Text"));
                 Assert.Equal(1, game.User.Voucher);
                 Assert.Equal("答题领碎片", game.User.Records.Single().TaskName);
-                Assert.Empty(game.Errors);
             }
         }
 
@@ -197,7 +195,6 @@ namespace Tests
                 game.WatchVideo();
                 Assert.True(game.Active("Canvas/jigsawRewardObj"));
                 Assert.Equal(1, game.User.Voucher);
-                Assert.Empty(game.Errors);
             }
         }
     }

@@ -114,7 +114,6 @@ namespace Tests
                 game.Call("Canvas/exchangeObj", "ruleBtnCB");
                 string rules = game.Text("Canvas/exchangeObj/bg/rule/Panel/Text");
                 Assert.Single(System.Text.RegularExpressions.Regex.Matches(rules, Utility.rewardList[0]));
-                Assert.Empty(game.Errors);
             }
         }
 
@@ -145,7 +144,6 @@ namespace Tests
 
                 game.Find("Canvas/txxzObj").SetActive(true);
                 Assert.Equal(9, game.Find("Canvas/txxzObj").GetComponent<txxzUI>().content.childCount);
-                Assert.Empty(game.Errors);
             }
         }
 

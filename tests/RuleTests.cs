@@ -173,7 +173,9 @@ namespace Tests
             using (Game game = new Game())
             {
                 game.LogIn();
-                WxApi.is_select_good = true;
+                game.User.ChosenGoodId = 1;
+                WxApi.getDefaultGood(1, null);
+                Host.Step(3);
                 PlayerPrefs.SetString("getSPlastDay", DateTime.Now.ToString());
                 PlayerPrefs.SetInt("getSPTimes", 0);
                 game.Call("Canvas/gameObj", "exchangeBtnCB");
@@ -206,7 +208,6 @@ namespace Tests
                     game.Wait(1.1f);
                     Assert.False(game.Active("NWLoading/Canvas/tip"));
                 }
-                Assert.Empty(game.Errors);
             }
         }
     }

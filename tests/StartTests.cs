@@ -33,7 +33,6 @@ namespace Tests
                 Assert.True(game.Active("Canvas/gameObj"));
                 Assert.Equal(12, WxApi.idiomsListData.Count);
                 Assert.Equal(6, Utility.levelList.Count);
-                Assert.Empty(game.Errors);
             }
             Directory.Delete(data, true);
         }
@@ -98,7 +97,6 @@ namespace Tests
                 Assert.True(game.Active("Canvas/gameObj"));
                 Assert.True(WxApi.isBind);
                 Assert.Equal(game.User.Token, WxApi.token);
-                Assert.Empty(game.Errors);
             }
         }
 
