@@ -139,6 +139,10 @@ namespace Tests
                 game.Tap(notYet.Find("getBtn"));
                 Assert.Equal("通关数不足，请先完成任务", game.Text("NWLoading/Canvas/tip/Text"));
 
+                PlayerPrefs.SetInt("isBindWechat", 0);
+                game.Tap(Enumerable.Range(0, content.childCount).Select(content.GetChild).First(r => r.Find("txId").GetComponent<Text>().text == "26").Find("getBtn"));
+                Assert.True(game.Active("Canvas/wxtxloginObj"));
+
                 game.Tap("Canvas/newHBTXObj/kuang/bottom/fullgetBtn");
                 Assert.Equal("红包余额不足150", game.Text("NWLoading/Canvas/tip/Text"));
 

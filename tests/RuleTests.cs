@@ -210,5 +210,23 @@ namespace Tests
                 }
             }
         }
+
+        [Fact]
+        public void NextLevelShowsAVideoFromTheStartLevelThenEveryIntervalLevels()
+        {
+            using (Game game = new Game())
+            {
+                game.LogIn();
+                foreach (int level in new[] { 2, 3, 4, 5 })
+                {
+                    PlayerPrefs.SetInt("level", level);
+                    int views = game.User.AdViews;
+                    game.Find("Canvas/resultObj").GetComponent<ResultUI>().NextLevelBtnCB();
+                    game.WatchVideo();
+                    Assert.Equal(level == 3 || level == 5 ? views + 1 : views, game.User.AdViews);
+                    Assert.Equal(level + 1, game.User.Level);
+                }
+            }
+        }
     }
 }
