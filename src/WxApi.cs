@@ -221,7 +221,7 @@ public static class WxApi
 
     public static void taskCondition(Action<JsonData> cb)
     {
-        Load("taskCondition", null, (d) => { }, cb);
+        Post("taskCondition", null, null, cb);
     }
 
     public static void rewardList(Action<JsonData> cb)
@@ -255,7 +255,7 @@ public static class WxApi
 
     public static void activityTaskCondition(Action<JsonData> cb)
     {
-        Load("activityTaskCondition", null, (d) => { }, cb);
+        Post("activityTaskCondition", null, null, cb);
     }
 
     public static void voucherRecord(int page, Action<JsonData> cb)

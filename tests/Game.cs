@@ -78,11 +78,16 @@ namespace Tests
         /// <summary>Starts at LoadingScene as the example does and lets the start-up chain run.</summary>
         public Game Boot()
         {
+            Start();
+            Wait(3);
+            return this;
+        }
+
+        static void Start()
+        {
             SceneManager.LoadScene("LoadingScene");
             Host.Step();
             AndroidActivity.SendOAID();
-            Wait(3);
-            return this;
         }
 
         /// <summary>Boots and logs in through the start screen, landing in GameScene.</summary>
@@ -99,9 +104,7 @@ namespace Tests
         {
             PlayerPrefs.Save();
             Fresh();
-            SceneManager.LoadScene("LoadingScene");
-            Host.Step();
-            AndroidActivity.SendOAID();
+            Start();
             Host.Step(5);
             return this;
         }

@@ -220,12 +220,9 @@ namespace UnityEngine
         {
             try
             {
-                while (c.stack.Count > 0)
+                if (c.routine.MoveNext())
                 {
-                    IEnumerator top = c.stack.Peek();
-                    if (!top.MoveNext()) { c.stack.Pop(); continue; }
-                    if (top.Current is IEnumerator nested) { c.stack.Push(nested); continue; }
-                    c.Wait(top.Current);
+                    c.Wait(c.routine.Current);
                     return;
                 }
             }
