@@ -304,6 +304,17 @@ public class GameUI : MonoBehaviour
                     return;
                 }
             }
+            for (int i = 0; i < content2.childCount; i++)
+            {
+                if (content2.GetChild(i).Find("Text").GetComponent<Text>().text == tempStr)
+                {
+                    Rec(randomK);
+                    content2.GetChild(i).gameObject.SetActive(true);
+                    transform.Find("mid").Find("answer").GetChild(randomK).Find("Text").GetComponent<Text>().text = "";
+                    transform.Find("mid").Find("answer").GetChild(randomK).GetComponent<Image>().sprite = Resources.Load("Textures/Start/zjm_dt_1", typeof(Sprite)) as Sprite;
+                    return;
+                }
+            }
         }
     }
 

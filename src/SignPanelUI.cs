@@ -58,6 +58,7 @@ public class SignPanelUI : MonoBehaviour
                 {
                     PlayerPrefs.SetInt("toReward", Convert.ToInt32(s["data"]["task_virtual_coin"].ToString()));
                     transform.parent.Find("rewardObj").gameObject.SetActive(true);
+                    transform.parent.Find("gameObj").GetComponent<GameUI>().InitCal();
                 }
                 else
                 {

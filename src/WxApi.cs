@@ -137,7 +137,6 @@ public static class WxApi
             token = s["data"]["token"].ToString();
             userData = s["data"]["user"];
             saveTotals(userData);
-            PlayerPrefs.SetInt("isBindWechat", 1);
             getWithdrawConfig((lis) =>
             {
                 getGameData((obj) =>

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using AnyThinkAds.Api;
+using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,11 +21,17 @@ public class mywalletUI : MonoBehaviour
     private void OnEnable()
     {
         //档位按通关数从小到大
-        List<int> order = Enumerable.Range(0, WxApi.jstxWithdrawListData.Count)
-            .OrderBy(i => Convert.ToInt32(WxApi.jstxWithdrawListData[i]["stage_num"].ToString())).ToList();
-        lList = order.Select(i => Convert.ToInt32(WxApi.jstxWithdrawListData[i]["stage_num"].ToString())).ToList();
-        amountList = order.Select(i => Convert.ToSingle(WxApi.jstxWithdrawListData[i]["amount"].ToString())).ToList();
-        txIdList = order.Select(i => Convert.ToInt32(WxApi.jstxWithdrawListData[i]["id"].ToString())).ToList();
+        lList.Clear();
+        amountList.Clear();
+        txIdList.Clear();
+        foreach (JsonData d in WxApi.jstxWithdrawListData)
+        {
+            int stage = Convert.ToInt32(d["stage_num"].ToString());
+            int k = lList.FindLastIndex(x => x <= stage) + 1;
+            lList.Insert(k, stage);
+            amountList.Insert(k, Convert.ToSingle(d["amount"].ToString()));
+            txIdList.Insert(k, Convert.ToInt32(d["id"].ToString()));
+        }
 
         int[] saved = PlayerPrefsX.GetIntArray("txStateArr", 0, lList.Count);
         int passed = PlayerPrefs.GetInt("level", 1) - 1;
@@ -68,7 +74,7 @@ public class mywalletUI : MonoBehaviour
         {
             rows.Add(content.GetChild(i));
         }
-        rows = rows.OrderBy(r => Convert.ToInt32(r.Find("index").GetComponent<Text>().text)).ToList();
+        rows.Sort((a, b) => Convert.ToInt32(a.Find("index").GetComponent<Text>().text).CompareTo(Convert.ToInt32(b.Find("index").GetComponent<Text>().text)));
         foreach (Transform row in rows)
         {
             int state = txStateList[Convert.ToInt32(row.Find("index").GetComponent<Text>().text)];

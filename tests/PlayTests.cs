@@ -26,13 +26,17 @@ namespace Tests
 
                 string missing = game.Missing();
                 Transform right = game.Option(missing);
-                Transform wrong = Enumerable.Range(0, 2).Select(i => game.Find("Canvas/gameObj/mid/choose/content" + (i + 1)).transform.GetChild(0)).First(t => t != right);
+                Transform row2 = game.Find("Canvas/gameObj/mid/choose/content2").transform;
+                Transform wrong = Enumerable.Range(0, row2.childCount).Select(i => row2.GetChild(i)).First(t => t != right);
                 int slot = "春暖花开".IndexOf(missing);
                 game.Tap(wrong);
                 Assert.False(wrong.gameObject.activeSelf);
                 Assert.Equal("zjm_dt_3", game.Find(Answer + "slot" + slot).GetComponent<Image>().sprite.name);
                 game.Wait(1.2f);
                 Assert.Equal(0f, game.Find(Answer + "slot" + slot).GetComponent<Animator>().speed);
+                game.Tap(Answer + "slot" + slot);
+                Assert.True(wrong.gameObject.activeSelf);
+                Assert.Equal("", game.Text(Answer + "slot" + slot + "/Text"));
 
                 game.Tap(right);
                 Assert.Equal(missing, game.Text(Answer + "slot" + slot + "/Text"));

@@ -226,6 +226,7 @@ namespace Tests
                 Assert.True(game.Active("Canvas/rewardObj"));
                 Assert.Equal(1, game.User.SignDays);
                 Assert.Equal("+" + game.User.VirtualCoin, game.Text("Canvas/rewardObj/kuang/addmoneyNum"));
+                Assert.False(game.Active("Canvas/gameObj/mid/btnNode/signBtn/redDot"));
 
                 game.Call("Canvas/signObj", "signBtnCB");
                 game.WatchVideo();
