@@ -70,7 +70,8 @@ namespace Example
                     break;
                 case "call":
                     string[] call = parts[2].Split(' ', 2);
-                    target.SendMessage(call[0], call.Length > 1 ? call[1] : null);
+                    if (!target.activeInHierarchy) Console.WriteLine("not active: " + parts[1]);
+                    else target.SendMessage(call[0], call.Length > 1 ? call[1] : null);
                     break;
                 case "type":
                     target.GetComponent<InputField>().text = parts.Length > 2 ? parts[2] : "";

@@ -194,6 +194,9 @@ namespace Example
             c.Find("jigsawDetailObj").GetComponent<jigsawDetailUI>().content = Node(c, "jigsawDetailObj/ScrollView/Content").transform;
             c.Find("txxzObj").GetComponent<txxzUI>().content = Node(c, "txxzObj/ScrollView/Content").transform;
             Node(c, "newerObj/kuang2", false);
+            // Buttons whose onClick the scene wires to open a panel that no script opens.
+            Node(c, "newHBTXObj/kuang/txxzBtn").AddComponent<Button>().onClick.AddListener(() => c.Find("txxzObj").gameObject.SetActive(true));
+            Node(g, "top/power/addBtn").AddComponent<Button>().onClick.AddListener(() => c.Find("powerAddObj").gameObject.SetActive(true));
             Agreements(c.Find("settingObj"));
             Agreements(c.Find("wxtxloginObj"));
 

@@ -134,6 +134,10 @@ namespace Tests
                 game.Wait(0.1f);
                 Assert.Equal("3", game.Text("Canvas/gameObj/top/power/powerNumText"));
                 Assert.Equal("已满", game.Text("Canvas/gameObj/top/power/powerMaxText"));
+
+                game.Tap("Canvas/gameObj/top/power/addBtn");
+                game.Call("Canvas/powerAddObj", "addBtnCB");
+                Assert.Equal("6", game.Text("Canvas/gameObj/top/power/powerNumText"));
             }
         }
 

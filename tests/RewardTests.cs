@@ -146,7 +146,7 @@ namespace Tests
                 game.Tap("Canvas/newHBTXObj/kuang/bottom/fullgetBtn");
                 Assert.Equal("红包余额不足150", game.Text("NWLoading/Canvas/tip/Text"));
 
-                game.Find("Canvas/txxzObj").SetActive(true);
+                game.Tap("Canvas/newHBTXObj/kuang/txxzBtn");
                 Assert.Equal(9, game.Find("Canvas/txxzObj").GetComponent<txxzUI>().content.childCount);
             }
         }

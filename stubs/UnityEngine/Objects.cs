@@ -144,9 +144,11 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Calls the named method on every script of this object, as Unity's SendMessage does.</summary>
+        /// <summary>Calls the named method on every script of this object, as Unity's SendMessage does;
+        /// an object that is not active in the hierarchy gets no message.</summary>
         public void SendMessage(string methodName, object value = null)
         {
+            if (!activeInHierarchy) return;
             bool found = false;
             foreach (Component c in components.ToArray())
             {
