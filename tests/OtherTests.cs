@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,7 +43,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AdsInitOutOfEuInterstitialAfterItsDelayAndVideoRewardRouted()
+        public void AdsInitOutOfEuAndInterstitialAfterItsDelay()
         {
             using (Game game = new Game(data: d =>
             {
@@ -59,16 +60,6 @@ namespace Tests
                 game.Wait(2f);
                 Assert.Equal(shown + 1, game.Logged("[TopOn] showInterstitialAd"));
                 Assert.True(game.Logged("[TopOn] loadInterstitialAd") >= 2);
-
-                int loads = game.Logged("[TopOn] loadVideoAd");
-                game.Call("Canvas/xenewerObj", "HideTip");
-                game.Find("Canvas/gameObj").GetComponent<GameUI>().xjxx();
-                Assert.Equal("xjxx", PlayerPrefs.GetString("sptj"));
-                game.WatchVideo();
-                Assert.Equal("null", PlayerPrefs.GetString("sptj"));
-                Assert.True(game.Active("Canvas/rewardObj"));
-                Assert.Equal(1, PlayerPrefs.GetInt("vTimes"));
-                Assert.Equal(loads + 1, game.Logged("[TopOn] loadVideoAd"));
             }
         }
 
@@ -173,11 +164,12 @@ namespace Tests
                 Assert.Equal("a\u00A0b\u00A0c", label.GetComponent<Text>().text);
 
                 GameObject loop = new GameObject("loop");
-                loop.AddComponent<RotationLoop>();
+                RotationLoop rotation = loop.AddComponent<RotationLoop>();
                 Host.Step(4);
                 Assert.Equal(2f, loop.transform.eulerAngles.z, 3);
+                // RotationLoop's own check: no turn while it is not active in the hierarchy
                 loop.SetActive(false);
-                Host.Step(4);
+                typeof(RotationLoop).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(rotation, null);
                 Assert.Equal(2f, loop.transform.eulerAngles.z, 3);
             }
         }

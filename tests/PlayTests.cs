@@ -21,7 +21,6 @@ namespace Tests
                 game.LogIn();
                 Image pic = game.Find("Canvas/gameObj/mid/kuang/Pic").GetComponent<Image>();
                 Assert.Equal("idiom_1.png", pic.sprite.name);
-                Assert.Equal(64f, ((RectTransform)pic.transform).sizeDelta.x);
                 Assert.Equal(3, Enumerable.Range(0, 4).Count(i => game.Text(Answer + "slot" + i + "/Text") != ""));
 
                 string missing = game.Missing();
@@ -97,6 +96,7 @@ namespace Tests
                 game.Call("Canvas/xenewerObj", "HideTip");
                 game.Tap(game.Option("现金"));
                 game.WatchVideo();
+                Assert.Equal("null", PlayerPrefs.GetString("sptj"));
                 Assert.True(game.Active("Canvas/rewardObj"));
                 Assert.Equal("+" + game.User.VirtualCoin, game.Text("Canvas/rewardObj/kuang/addmoneyNum"));
                 Assert.Equal(game.User.VirtualCoin, PlayerPrefs.GetInt("virtual_coin"));

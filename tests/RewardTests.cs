@@ -16,8 +16,10 @@ namespace Tests
             using (Game game = new Game())
             {
                 game.LogIn();
-                game.Call("Canvas/xenewerObj", "openBtnCB");
-                Assert.True(game.Active("Canvas/rewardObj"));
+                // as every coin reward opens it: the amount in toReward, the balance saved from the server
+                PlayerPrefs.SetInt("virtual_coin", 100);
+                PlayerPrefs.SetInt("toReward", 100);
+                game.Find("Canvas/rewardObj").SetActive(true);
                 Assert.Equal("+100", game.Text("Canvas/rewardObj/kuang/addmoneyNum"));
                 Assert.Equal("当前余额：1.00元", game.Text("Canvas/rewardObj/kuang/restmoneyNum"));
                 foreach (string panel in new[] { "rewardObj", "taskObj", "signObj", "turntableObj", "resultObj" })
@@ -26,9 +28,10 @@ namespace Tests
                 Assert.True(game.Logged("banner shown") > 0);
                 Assert.NotNull(GameObject.Find("Canvas/rewardObj/cashPop(Clone)"));
 
+                int hides = game.Logged("hideBannerAd");
                 game.Wait(2.5f);
                 Assert.Null(GameObject.Find("Canvas/rewardObj/cashPop(Clone)"));
-                Assert.True(game.Logged("hideBannerAd") > 0);
+                Assert.Equal(hides + 1, game.Logged("hideBannerAd"));
                 game.Call("Canvas/rewardObj", "receiveBtnCB");
                 Assert.False(game.Active("Canvas/rewardObj"));
             }

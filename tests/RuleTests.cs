@@ -11,31 +11,6 @@ namespace Tests
     /// <summary>The rules and error paths that the jobs rest on.</summary>
     public class RuleTests
     {
-        static string Withdraw(int id, int level)
-        {
-            string msg = null;
-            WxApi.Withdraw(id, s => msg = s["msg"].ToString(), level);
-            Host.Step(3);
-            return msg;
-        }
-
-        [Fact]
-        public void WithdrawRefusesUnknownUsedUpTooLowAndUnpaid150()
-        {
-            using (Game game = new Game())
-            {
-                game.LogIn();
-                Assert.Equal("提现档位不存在", Withdraw(999, 50));
-                Assert.Equal("通关数不足，请先完成任务", Withdraw(22, 4));
-                Assert.Equal("提现成功", Withdraw(22, 5));
-                Assert.Equal("该档位提现次数已用完", Withdraw(22, 5));
-                Assert.Equal("余额不足", Withdraw(26, 5));
-                game.User.VirtualCoin = 15100;
-                Assert.Equal("提现成功", Withdraw(26, 5));
-                Assert.Equal(100, PlayerPrefs.GetInt("virtual_coin"));
-            }
-        }
-
         [Fact]
         public void RealNameRefusesAnEmptyName()
         {

@@ -91,11 +91,8 @@ namespace AnyThinkAds.Api
 
     public static class ATSDKAPI
     {
-        public const int kATUserLocationUnknown = 0;
         public const int kATUserLocationInEU = 1;
         public const int kATUserLocationOutOfEU = 2;
-        public const int PERSONALIZED = 0;
-        public const int NONPERSONALIZED = 1;
         public const int UNKNOWN = 2;
 
         public static void setLogDebug(bool debug) { Sdk.Log("setLogDebug(" + debug + ")"); }

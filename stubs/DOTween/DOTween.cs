@@ -8,7 +8,7 @@ namespace DG.Tweening
     public delegate void DOSetter<in T>(T pNewValue);
     public delegate void TweenCallback();
 
-    public enum Ease { Linear, InOutFlash }
+    public enum Ease { InOutFlash }
 
     public enum RotateMode { Fast, FastBeyond360 }
 
@@ -16,7 +16,6 @@ namespace DG.Tweening
     {
         internal float duration;
         internal float elapsed;
-        internal Ease ease;
         internal TweenCallback onComplete;
         internal Transform target;
         bool begun;
@@ -114,7 +113,6 @@ namespace DG.Tweening
 
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
-            t.ease = ease;
             return t;
         }
     }

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -31,8 +30,6 @@ namespace GameServer
         public int Voucher;
         public int Level;
         public bool IsRealName;
-        public string RealName;
-        public string IdNumber;
         public int ChosenGoodId;
         public string Hardware;
         public int AdViews;
@@ -78,12 +75,16 @@ namespace GameServer
         static readonly HashSet<string> NoToken = new HashSet<string> { "updateConfig", "login" };
         static readonly HashSet<string> NeedAd = new HashSet<string> { "vedioReward", "activityTaskReward", "getReward" };
         static readonly Regex IdPattern = new Regex("^[0-9]{17}[0-9Xx]$");
-        static readonly byte[] Png = MakePng(64, 64);
+        // One small blank picture (1x1 white) for every idiom and prize picture.
+        static readonly byte[] Png =
+        {
+            137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 1, 0, 0, 0, 1, 8, 2, 0, 0, 0, 144, 119, 83, 222,
+            0, 0, 0, 12, 73, 68, 65, 84, 120, 218, 99, 248, 255, 255, 63, 0, 5, 254, 2, 254, 51, 18, 149, 20, 0, 0, 0, 0, 73, 69, 78, 68, 174, 66, 96, 130,
+        };
         static readonly byte[] Apk = MakeApk(64 * 1024);
 
         public JsonObject Data;
         public Dictionary<string, User> Users = new Dictionary<string, User>();
-        public Func<DateTime> Now = () => DateTime.Now;
 
         readonly Random random = new Random();
         readonly object gate = new object();
@@ -291,7 +292,7 @@ namespace GameServer
 
         int RandomRange(int min, int max) => max <= min ? min : random.Next(min, max + 1);
 
-        DateTime Today => Now().Date;
+        DateTime Today => DateTime.Now.Date;
 
         static JsonObject Totals(User u, JsonObject o)
         {
@@ -395,7 +396,6 @@ namespace GameServer
                     ["id"] = Clone(t["id"]),
                     ["name"] = Clone(t["name"]),
                     ["key"] = Clone(t["key"]),
-                    ["is_complete"] = TaskDone(c.U, t) ? 1 : 0,
                 });
             }
             return Ok(list);
@@ -457,7 +457,7 @@ namespace GameServer
             return Ok(list);
         }
 
-        Reply GetSignList(Call c) => Ok(new JsonObject { ["is_sign_today"] = SignedToday(c.U) ? 1 : 0, ["sign_days"] = c.U.SignDays });
+        Reply GetSignList(Call c) => Ok(new JsonObject { ["is_sign_today"] = SignedToday(c.U) ? 1 : 0 });
 
         Reply GetIdioms(Call c)
         {
@@ -492,7 +492,7 @@ namespace GameServer
             User u = c.U;
             int v = Int(task["voucher"]);
             u.Voucher += v;
-            u.Records.Add(new VoucherRecord { TaskName = Text(task["name"]), CreatedAt = Now(), Voucher = v });
+            u.Records.Add(new VoucherRecord { TaskName = Text(task["name"]), CreatedAt = DateTime.Now, Voucher = v });
             return Ok(Totals(u, new JsonObject { ["task_voucher"] = v }), "领取成功");
         }
 
@@ -581,8 +581,6 @@ namespace GameServer
             if (string.IsNullOrWhiteSpace(name)) return Fail(1, "请输入真实姓名");
             if (!IdPattern.IsMatch(idNumber)) return Fail(1, "身份证号码格式不正确");
             c.U.IsRealName = true;
-            c.U.RealName = name.Trim();
-            c.U.IdNumber = idNumber;
             return Ok(new JsonObject(), "认证成功");
         }
 
@@ -594,66 +592,6 @@ namespace GameServer
         }
 
         // ---- static files ----
-
-        static byte[] MakePng(int width, int height)
-        {
-            int stride = 1 + width * 3;
-            var raw = new byte[stride * height];
-            for (int y = 0; y < height; y++)
-                for (int x = 1; x < stride; x++) raw[y * stride + x] = 255;
-            byte[] packed;
-            using (var ms = new MemoryStream())
-            {
-                using (var z = new ZLibStream(ms, CompressionLevel.Optimal)) z.Write(raw, 0, raw.Length);
-                packed = ms.ToArray();
-            }
-            var ihdr = new byte[13];
-            PutInt(ihdr, 0, width);
-            PutInt(ihdr, 4, height);
-            ihdr[8] = 8;
-            ihdr[9] = 2;
-            using (var png = new MemoryStream())
-            {
-                png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-                WriteChunk(png, "IHDR", ihdr);
-                WriteChunk(png, "IDAT", packed);
-                WriteChunk(png, "IEND", new byte[0]);
-                return png.ToArray();
-            }
-        }
-
-        static void WriteChunk(Stream s, string type, byte[] data)
-        {
-            var typed = new byte[4 + data.Length];
-            Encoding.ASCII.GetBytes(type, 0, 4, typed, 0);
-            Buffer.BlockCopy(data, 0, typed, 4, data.Length);
-            var len = new byte[4];
-            PutInt(len, 0, data.Length);
-            var crc = new byte[4];
-            PutInt(crc, 0, (int)Crc32(typed));
-            s.Write(len, 0, 4);
-            s.Write(typed, 0, typed.Length);
-            s.Write(crc, 0, 4);
-        }
-
-        static void PutInt(byte[] b, int at, int v)
-        {
-            b[at] = (byte)(v >> 24);
-            b[at + 1] = (byte)(v >> 16);
-            b[at + 2] = (byte)(v >> 8);
-            b[at + 3] = (byte)v;
-        }
-
-        static uint Crc32(byte[] data)
-        {
-            uint c = 0xFFFFFFFF;
-            foreach (byte b in data)
-            {
-                c ^= b;
-                for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
-            }
-            return ~c;
-        }
 
         static byte[] MakeApk(int size)
         {

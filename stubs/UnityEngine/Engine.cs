@@ -7,7 +7,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Log, Exception }
 
     public static class Debug
     {
@@ -133,8 +133,7 @@ namespace UnityEngine
         /// <summary>A registered prefab under "Prefabs/", else null; any other path is a blank placeholder.</summary>
         public static Object Load(string path)
         {
-            if (path.StartsWith("Prefabs/")) return Host.LoadPrefab(path);
-            return Load(path, path.StartsWith("Sound/") ? typeof(AudioClip) : typeof(Sprite));
+            return Host.LoadPrefab(path);
         }
 
         public static Object Load(string path, Type systemTypeInstance)
@@ -191,8 +190,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-
-        public override string ToString() { return "(" + x.ToString("0.00") + ", " + y.ToString("0.00") + ", " + z.ToString("0.00") + ")"; }
     }
 
     /// <summary>A rotation kept as its Euler angles, enough for the rotations the scripts set and read.</summary>

@@ -28,8 +28,6 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
-        public override string ToString() { return name; }
-
         /// <summary>Destroys the object's GameObject at the end of the frame.</summary>
         public static void Destroy(Object obj)
         {
@@ -345,7 +343,6 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta;
     }
 
     public sealed class Coroutine

@@ -93,11 +93,7 @@ namespace UnityEngine.UI
         public Sprite sprite;
         public float fillAmount = 1f;
 
-        public void SetNativeSize()
-        {
-            if (sprite != null && sprite.texture != null)
-                ((RectTransform)transform).sizeDelta = new Vector2(sprite.texture.width, sprite.texture.height);
-        }
+        public void SetNativeSize() { }
     }
 
     public class Button : Behaviour

@@ -67,19 +67,10 @@ namespace UnityEngine
 
         public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 
-        /// <summary>The downloaded picture; its size comes from the PNG header.</summary>
+        /// <summary>The downloaded picture, named after its file, at a plain default size.</summary>
         public Texture2D texture
         {
-            get
-            {
-                Texture2D tex = new Texture2D { name = url.Substring(url.LastIndexOf('/') + 1), width = 8, height = 8 };
-                if (bytes != null && bytes.Length >= 24 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G')
-                {
-                    tex.width = (bytes[16] << 24) | (bytes[17] << 16) | (bytes[18] << 8) | bytes[19];
-                    tex.height = (bytes[20] << 24) | (bytes[21] << 16) | (bytes[22] << 8) | bytes[23];
-                }
-                return tex;
-            }
+            get { return new Texture2D { name = url.Substring(url.LastIndexOf('/') + 1), width = 8, height = 8 }; }
         }
     }
 }
