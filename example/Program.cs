@@ -116,7 +116,7 @@ namespace Example
         }
 
         /// <summary>Finds a path as show prints it, from an active root, never making objects.</summary>
-        static GameObject Resolve(string path)
+        public static GameObject Resolve(string path)
         {
             string[] parts = path.Split('/');
             foreach (GameObject root in Host.Roots)

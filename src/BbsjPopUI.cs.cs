@@ -13,6 +13,8 @@ public class BbsjPopUI : MonoBehaviour {
     void OnEnable()
     {
         TopOn.instance.banSce.hideBannerAd();
+        contentList.Clear();
+        transform.Find("kuang").Find("Panel").Find("Text").GetComponent<Text>().text = "";
 
         for (int i = 0; i < WxApi.updateDataConfig.Count; i++)
         {
@@ -60,7 +62,7 @@ public class BbsjPopUI : MonoBehaviour {
             transform.Find("progressBar").Find("progress").GetComponent<Image>().fillAmount = www.progress;
             yield return 0;
         }
-        if (www.isDone)
+        if (www.isDone && string.IsNullOrEmpty(www.error))
         {
             string path = Application.persistentDataPath + "/test.apk";//获取路径
             File.WriteAllBytes(path, www.bytes);

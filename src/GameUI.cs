@@ -95,9 +95,9 @@ public class GameUI : MonoBehaviour
 
     public void InitBubble()
     {
-        for (int i = 0; i < PowerMgr.Main.mainVitality; i++)
+        for (int i = 0; i < bubbles.childCount; i++)
         {
-            bubbles.GetChild(i).gameObject.SetActive(true);
+            bubbles.GetChild(i).gameObject.SetActive(i < PowerMgr.Main.mainVitality);
         }
     }
 
@@ -171,12 +171,12 @@ public class GameUI : MonoBehaviour
         bool isSP = false;
         int a = UnityEngine.Random.Range(0, 100);
         int b = UnityEngine.Random.Range(0, 100);
-        if (a <= cashRate)
+        if (a < cashRate)
         {
             isCash = true;
             tCount++;
         }
-        if (b <= spRate)
+        if (b < spRate)
         {
             isSP = true;
             tCount++;
@@ -289,6 +289,10 @@ public class GameUI : MonoBehaviour
     /// </summary>
     private void answerCB()
     {
+        if (isEnd)
+        {
+            return;
+        }
         string tempStr = transform.Find("mid").Find("answer").GetChild(randomK).Find("Text").GetComponent<Text>().text;
 
         if (tempStr != "")
@@ -897,8 +901,16 @@ public class GameUI : MonoBehaviour
         WxApi.activityTaskReward("7", json, (JsonData s) =>
         {
             Debug.Log("voucher:" + PlayerPrefs.GetInt("voucher", 0).ToString());
-            PlayerPrefs.SetInt("getSP", Convert.ToInt32(s["data"]["task_voucher"].ToString()));
-            transform.parent.Find("jigsawRewardObj").gameObject.SetActive(true);
+            if (s["code"].ToString() == "0")
+            {
+                PlayerPrefs.SetInt("getSP", Convert.ToInt32(s["data"]["task_voucher"].ToString()));
+                transform.parent.Find("jigsawRewardObj").gameObject.SetActive(true);
+            }
+            else
+            {
+                NWLoading.instance.showTip(s["msg"].ToString());
+                Invoke("hideTip", 1.0f);
+            }
         });
     }
 

@@ -60,8 +60,10 @@ public class InterstitialTopOn : MonoBehaviour
             jsonmap.Add("Scenario", showingScenario);
 
             //延迟sec秒弹出插屏广告
-            new GameObject().transform.DOMoveZ(0.1f, sec).OnComplete(delegate {
+            GameObject delay = new GameObject();
+            delay.transform.DOMoveZ(0.1f, sec).OnComplete(delegate {
                 ATInterstitialAd.Instance.showInterstitialAd(mPlacementId_interstitial_all, jsonmap);
+                Destroy(delay);
             });
         }
         else
@@ -72,8 +74,10 @@ public class InterstitialTopOn : MonoBehaviour
                 jsonmap.Add("Scenario", showingScenario);
 
                 //延迟sec秒弹出插屏广告
-                new GameObject().transform.DOMoveZ(0.1f, sec).OnComplete(delegate {
+                GameObject delay = new GameObject();
+                delay.transform.DOMoveZ(0.1f, sec).OnComplete(delegate {
                     ATInterstitialAd.Instance.showInterstitialAd(mPlacementId_interstitial_all, jsonmap);
+                    Destroy(delay);
                 });
             }
         }

@@ -16,7 +16,7 @@ public class PowerMgr
         {
             if (main_vitality == 3)
             {//从本地取
-                main_vitality = PlayerPrefs.GetInt("mainVitality");            
+                main_vitality = PlayerPrefs.GetInt("mainVitality", 3);            
             }
             return main_vitality;
         }

@@ -49,7 +49,7 @@ public class ReceiveAndroidToUnityMsg : MonoBehaviour
                 {
                     PlayerPrefs.SetInt("tz", 1);
                     hideTip();
-                    GameObject.Find("Canvas/bg/smrzObj").gameObject.SetActive(true);
+                    GameObject.Find("Canvas/bg").transform.Find("smrzObj").gameObject.SetActive(true);
                     return;
                 }
                 NWLoading.instance.showWaitTip();
@@ -105,7 +105,7 @@ public class ReceiveAndroidToUnityMsg : MonoBehaviour
         // as 100.
         if (aync.progress < 0.9f)
         {
-            proint = (int)aync.progress * 100;
+            proint = (int)(aync.progress * 100);
         }
         else
         {

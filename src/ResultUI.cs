@@ -86,6 +86,7 @@ public class ResultUI : MonoBehaviour
             money = Utility.amountList[csStartLevelIndex];
 
             int needLevelNum = nextLevel - level;
+            transform.Find("nextLevelBtn").Find("down").gameObject.SetActive(nextLevel != 0);
             transform.Find("nextLevelBtn").Find("down").Find("Text").GetComponent<Text>().text = "再通过<b><color=#fc3d59>" + needLevelNum + "</color></b>关\n即可获得<b><color=#fc3d59>" + money.ToString() + "</color></b>元红包";
         }
         isGetSP();

@@ -41,31 +41,21 @@ public class SoundMgr : MonoBehaviour
         IsMute = false;
     }
 
-    //加载固定目录下所有音效
+    //加载Resources/Sound下所有音效
     public void LoadSound()
     {
-        string filePath = @"Assets/Resources/Sound/";
-        if (Directory.Exists(filePath))
+        AudioClip[] files = Resources.LoadAll<AudioClip>("Sound");
+        Debug.Log("加载数量" + files.Length.ToString());
+
+        for (int i = 0; i < files.Length; i++)
         {
-            DirectoryInfo folder = new DirectoryInfo(filePath);
-            FileInfo[] files = folder.GetFiles("*", SearchOption.AllDirectories);
-            Debug.Log("加载数量" + files.Length.ToString());
-
-            for (int i = 0; i < files.Length; i++)
+            GameObject go = new GameObject(files[i].name)
             {
-                if (!files[i].Name.EndsWith(".meta"))
-                {
-                    GameObject go = new GameObject(files[i].Name.Split('.')[0])
-                    {
-                        transform = { parent = this.transform }
-                    };
-                    go.AddComponent(typeof(AudioSource));
-                    go.GetComponent<AudioSource>().playOnAwake = false;
-                    string name = files[i].Name.Split('.')[0];
-                    go.GetComponent<AudioSource>().clip = Resources.Load("Sound/" + name, typeof(AudioClip)) as AudioClip;
-                }
-
-            }
+                transform = { parent = this.transform }
+            };
+            go.AddComponent(typeof(AudioSource));
+            go.GetComponent<AudioSource>().playOnAwake = false;
+            go.GetComponent<AudioSource>().clip = files[i];
         }
 
     }

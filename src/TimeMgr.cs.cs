@@ -36,7 +36,7 @@ public class TimeMgr : MonoBehaviour
         if (timeSpan.TotalSeconds > PowerMgr.Main.mainVitalityRestoreSecond)
         {
             PowerMgr.Main.AddVitalityByTime((int)timeSpan.TotalSeconds / (PowerMgr.Main.mainVitalityRestoreSecond));
-            PowerMgr.Main.getVitalityTime = System.DateTime.Now.ToString("");
+            PowerMgr.Main.getVitalityTime = System.DateTime.Now.AddSeconds(-(timeSpan.TotalSeconds % PowerMgr.Main.mainVitalityRestoreSecond)).ToString("");
         }
         else
         {

@@ -20,8 +20,7 @@ public class TopOn : MonoBehaviour
 
     private void Awake()
     {
-        // Only the first instance is kept. Destroy is deferred, so a duplicate still runs the rest
-        // of Awake.
+        // Only the first instance is kept; a duplicate is destroyed and goes no further.
         if (instance == null)
         {
             instance = this;
@@ -29,6 +28,7 @@ public class TopOn : MonoBehaviour
         else
         {
             Destroy(transform.gameObject);
+            return;
         }
 
         initSDK();

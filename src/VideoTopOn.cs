@@ -98,8 +98,8 @@ public class VideoTopOn : MonoBehaviour
         Dictionary<string, string> jsonmap = new Dictionary<string, string>();
         jsonmap.Add("Scenario", showingScenario);
         ATRewardedVideo.Instance.showAd(mPlacementId_rewardvideo_all, jsonmap);
-        // The count rises as soon as showAd is called, whether or not an ad was ready or played.
-        int num = PlayerPrefs.GetInt("vTimes", 0) + 1;
+        // The count rises only when an ad was ready to show.
+        int num = PlayerPrefs.GetInt("vTimes", 0) + (hasReady ? 1 : 0);
         PlayerPrefs.SetInt("vTimes", num);
 
 
@@ -246,7 +246,8 @@ public class VideoTopOn : MonoBehaviour
             {
                 // The "sptj" tag, set by a panel before showing, picks which panel gets the
                 // reward. Resetting it to "null" makes one video reward once. GameObject.Find sees
-                // only active objects, so the target panel must be active when the video closes.
+                // only active objects, so the target panel must be active when the video closes; the
+                // result panel is looked up under Canvas, as the next level has loaded by then.
                 Debug.Log("skjdkasjdklajsd:" + PlayerPrefs.GetString("sptj", "null"));
                 // Counts every rewarded close, including ones whose tag matches no branch.
                 int temp = PlayerPrefs.GetInt("vedioTimes", 0);
@@ -318,7 +319,7 @@ public class VideoTopOn : MonoBehaviour
                 }
                 else if(PlayerPrefs.GetString("sptj", "null") == "nextLevel")
                 {
-                    GameObject.Find("Canvas/resultObj").GetComponent<ResultUI>().nextLeveljl(callbackInfo);
+                    GameObject.Find("Canvas").transform.Find("resultObj").GetComponent<ResultUI>().nextLeveljl(callbackInfo);
                     PlayerPrefs.SetString("sptj", "null");
                 }
                 else if(PlayerPrefs.GetString("sptj", "null") == "tghb")

@@ -94,14 +94,14 @@ public class WxTxLoginUI : MonoBehaviour
     public void yszcAgreeBtn()
     {
         SoundMgr._instance.PlaySound("Button", false);
-        yhxy = true;
+        yszc = true;
         transform.Find("yszc").gameObject.SetActive(false);
     }
 
     public void yszcDisagreeBtn()
     {
         SoundMgr._instance.PlaySound("Button", false);
-        yhxy = true;
+        yszc = false;
         isTick = false;
         transform.Find("kuang").Find("checkBox").GetComponent<Image>().sprite = Resources.Load("Textures/wxlogin/wxdl_btn_2_2", typeof(Sprite)) as Sprite;
         transform.Find("yszc").gameObject.SetActive(false);

@@ -48,12 +48,9 @@ public class newHBTXUI : MonoBehaviour
                 txStateList.Add(PlayerPrefsX.GetIntArray("txStateArr")[j]);
             }
         }
-        else
+        for (int j = txStateList.Count; j < WxApi.jstxWithdrawListData.Count; j++)
         {
-            for (int j = 0; j < WxApi.jstxWithdrawListData.Count; j++)
-            {
-                txStateList.Add(0);
-            }
+            txStateList.Add(0);
         }
 
         for (int i = 0; i < WxApi.jstxWithdrawListData.Count; i++)
@@ -306,7 +303,7 @@ public class newHBTXUI : MonoBehaviour
             {
                 content.GetChild(i).Find("taskName").GetComponent<Text>().text = "通关即可<color=#FC250D>提升</color>提现速度";
 
-                string strLevel = PlayerPrefs.GetInt("level", 1) + "/" + lList[index];
+                string strLevel = (PlayerPrefs.GetInt("level", 1) - 1) + "/" + lList[index];
 
                 float value = split(strLevel);
                 if (value >= 1)
@@ -372,7 +369,7 @@ public class newHBTXUI : MonoBehaviour
             {
                 content.GetChild(i).Find("taskName").GetComponent<Text>().text = "通关即可<color=#FC250D>提升</color>提现速度";
 
-                string strLevel = PlayerPrefs.GetInt("level", 1) + "/" + lList[index];
+                string strLevel = (PlayerPrefs.GetInt("level", 1) - 1) + "/" + lList[index];
 
                 float value = split(strLevel);
                 if (value >= 1)

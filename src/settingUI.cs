@@ -107,14 +107,14 @@ public class settingUI : MonoBehaviour
     public void yszcAgreeBtn()
     {
         SoundMgr._instance.PlaySound("Button");
-        transform.parent.Find("wxtxloginObj").GetComponent<WxTxLoginUI>().yhxy = true;
+        transform.parent.Find("wxtxloginObj").GetComponent<WxTxLoginUI>().yszc = true;
         transform.Find("yszc").gameObject.SetActive(false);
     }
 
     public void yszcDisagreeBtn()
     {
         SoundMgr._instance.PlaySound("Button");
-        transform.parent.Find("wxtxloginObj").GetComponent<WxTxLoginUI>().yhxy = true;
+        transform.parent.Find("wxtxloginObj").GetComponent<WxTxLoginUI>().yszc = false;
         transform.parent.Find("wxtxloginObj").GetComponent<WxTxLoginUI>().isTick = false;
         transform.Find("yszc").gameObject.SetActive(false);
     }

@@ -47,9 +47,8 @@ namespace Tests
                 Example.Scenes.Register();
                 registered = true;
             }
-            string root = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "Assets"))) root = Path.GetDirectoryName(root);
-            Environment.CurrentDirectory = root;
+            // as a built player: no project folder around the working folder
+            Environment.CurrentDirectory = AppContext.BaseDirectory;
         }
 
         /// <summary>What a new process has: no objects, and the scripts' static state at its start.</summary>
@@ -115,7 +114,7 @@ namespace Tests
 
         public GameObject Find(string path)
         {
-            GameObject go = GameObject.Find(path);
+            GameObject go = Example.Program.Resolve(path);
             Assert.True(go != null, "not found: " + path);
             return go;
         }

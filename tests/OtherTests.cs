@@ -38,7 +38,9 @@ namespace Tests
                 Assert.True(game.Active("Canvas/settingObj/yszc"));
                 game.Call("Canvas/settingObj", "yszcDisagreeBtn");
                 Assert.False(game.Active("Canvas/settingObj/yszc"));
-                Assert.False(game.Find("Canvas/wxtxloginObj").GetComponent<WxTxLoginUI>().isTick);
+                WxTxLoginUI login = game.Find("Canvas/wxtxloginObj").GetComponent<WxTxLoginUI>();
+                Assert.False(login.isTick);
+                Assert.False(login.yszc);
             }
         }
 

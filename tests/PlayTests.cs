@@ -39,6 +39,9 @@ namespace Tests
 
                 game.Tap(right);
                 Assert.Equal(missing, game.Text(Answer + "slot" + slot + "/Text"));
+                // a tap on the filled slot while the result waits changes nothing
+                game.Tap(Answer + "slot" + slot);
+                Assert.Equal(missing, game.Text(Answer + "slot" + slot + "/Text"));
                 game.Wait(2);
                 Assert.True(game.Active("Canvas/resultObj"));
                 Assert.True(game.Active("Canvas/tgjlPopObj"));
@@ -126,6 +129,7 @@ namespace Tests
                 Assert.True(game.Active("Canvas/rewardObj"));
                 Assert.True(game.User.VirtualCoin > 0);
                 Assert.Equal("2", game.Text("Canvas/gameObj/top/power/powerNumText"));
+                Assert.False(game.Active("Canvas/gameObj/mid/bubbles/bubble2"));
                 Assert.True(game.Active("Canvas/gameObj/top/power/powerTimeText"));
                 Assert.Matches("^\\d\\d:\\d\\d$", game.Text("Canvas/gameObj/top/power/powerTimeText"));
 
@@ -138,6 +142,12 @@ namespace Tests
                 game.Tap("Canvas/gameObj/top/power/addBtn");
                 game.Call("Canvas/powerAddObj", "addBtnCB");
                 Assert.Equal("6", game.Text("Canvas/gameObj/top/power/powerNumText"));
+
+                // more vitality than bubbles: a bubble still spends one
+                game.Tap("Canvas/gameObj/mid/bubbles/bubble0");
+                game.Call("Canvas/bubblePopObj", "openBtnCB");
+                game.WatchVideo();
+                Assert.Equal("5", game.Text("Canvas/gameObj/top/power/powerNumText"));
             }
         }
 

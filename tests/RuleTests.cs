@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using AnyThinkAds.Api;
 using LitJson;
 using UnityEngine;
@@ -87,11 +89,45 @@ namespace Tests
                 Assert.False(game.Active("NWLoading/Canvas/tip"));
                 Assert.Equal(loads + 1, game.Logged("[TopOn] loadVideoAd"));
 
-                // shown twice in one frame: the second finds no ad ready
+                // shown twice in one frame: the second finds no ad ready and is not counted
+                PlayerPrefs.SetString("sptj", "null");
+                int views = PlayerPrefs.GetInt("vTimes");
                 TopOn.instance.vidSce.showVideo();
                 TopOn.instance.vidSce.showVideo();
                 Host.Step(2);
                 Assert.Equal("视频准备中，请重试", game.Text("NWLoading/Canvas/tip/Text"));
+                Assert.Equal(views + 1, PlayerPrefs.GetInt("vTimes"));
+            }
+        }
+
+        [Fact]
+        public void ResultAtTheLastRedPacketLevelHidesTheNextRedPacketLine()
+        {
+            using (Game game = new Game(data: d => Data.Config(d, "front_red_reward_levels", new JsonArray("[3, 0.3]", "[5, 0.5]"))))
+            {
+                game.LogIn();
+                PlayerPrefs.SetInt("level", 5);
+                game.Find("Canvas/resultObj").SetActive(true);
+                Host.Step();
+                Assert.Equal("5", game.Text("Canvas/resultObj/progress/second/levelNum"));
+                Assert.False(game.Active("Canvas/resultObj/nextLevelBtn/down"));
+            }
+        }
+
+        [Fact]
+        public void RedPacketTierPastTheFirstRowsNeedsItsLevelsClearedAndASavedStateMayBeShorter()
+        {
+            using (Game game = new Game())
+            {
+                game.LogIn();
+                PlayerPrefs.SetInt("level", 5);
+                PlayerPrefsX.SetIntArray("txStateArr", new[] { -1 });
+                game.Call("Canvas/gameObj", "hbtxBtnCB");
+                Transform content = game.Find("Canvas/newHBTXObj/kuang/ScrollView/Viewport/Content").transform;
+                // the tier of 5 levels with 4 cleared is not ready; the one of 10 shows 4 of them
+                Func<string, Transform> row = id => Enumerable.Range(0, content.childCount).Select(content.GetChild).First(r => r.Find("txId").GetComponent<Text>().text == id);
+                Assert.Null(row("22").Find("getBtn").GetComponent<Image>().sprite);
+                Assert.Equal("40.00%", row("23").Find("loadingPre/progressNum").GetComponent<Text>().text);
             }
         }
 

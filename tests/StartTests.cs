@@ -61,9 +61,19 @@ namespace Tests
                 Assert.Equal("新版本大小：12.5M", game.Text("Canvas/bbsjPop/kuang/dx"));
                 Assert.Equal(3, game.Text("Canvas/bbsjPop/kuang/Panel/Text").Split('\n').Length);
 
+                // a link that fails writes and installs nothing
+                LitJson.JsonData link = Enumerable.Range(0, WxApi.updateDataConfig.Count).Select(i => WxApi.updateDataConfig[i]).First(c => c["config_key"].ToString() == "front_newest_apk_link");
+                string good = link["config_val"].ToString();
+                link["config_val"] = good.Replace("app.apk", "missing.apk");
                 game.Call("Canvas/bbsjPop", "updateBtnCB");
                 game.Wait(2);
                 string apk = Path.Combine(Application.persistentDataPath, "test.apk");
+                Assert.False(File.Exists(apk));
+                Assert.Equal(0, game.Logged("[Android] install"));
+
+                link["config_val"] = good;
+                game.Call("Canvas/bbsjPop", "updateBtnCB");
+                game.Wait(2);
                 Assert.Equal(64 * 1024, new FileInfo(apk).Length);
                 Assert.Equal(1, game.Logged("[Android] install " + apk + " (65536 bytes)"));
                 Assert.True(game.Active("Canvas/bbsjPop"));

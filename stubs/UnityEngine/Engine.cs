@@ -144,6 +144,22 @@ namespace UnityEngine
             if (systemTypeInstance == typeof(Sprite)) return new Sprite { name = name, path = path };
             return null;
         }
+
+        /// <summary>Every resource under Assets/Resources/PATH, one a file: the folder that a build packs, found above
+        /// the program's own folder whatever the working folder is.</summary>
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            string root = AppContext.BaseDirectory;
+            while (root != null && !Directory.Exists(Path.Combine(root, "Assets", "Resources"))) root = Path.GetDirectoryName(root);
+            string folder = Path.Combine(root ?? "", "Assets", "Resources", path);
+            List<T> found = new List<T>();
+            if (root == null || !Directory.Exists(folder)) return found.ToArray();
+            foreach (string file in Directory.GetFiles(folder))
+            {
+                if (!file.EndsWith(".meta")) found.Add((T)Load(path + "/" + Path.GetFileNameWithoutExtension(file), typeof(T)));
+            }
+            return found.ToArray();
+        }
     }
 
     public class AsyncOperation

@@ -128,7 +128,8 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>Finds "Root/child/..." from an active root, walking the path without making objects.</summary>
+        /// <summary>Finds "Root/child/..." from an active root, walking the path without making objects; as in Unity,
+        /// an object that is not active in the hierarchy is not found.</summary>
         public static GameObject Find(string path)
         {
             string[] parts = path.TrimStart('/').Split('/');
@@ -137,7 +138,7 @@ namespace UnityEngine
                 if (root.name != parts[0] || !root.activeSelf || root.destroyed) continue;
                 Transform cur = root.transform;
                 for (int i = 1; i < parts.Length && cur != null; i++) cur = cur.FindChild(parts[i]);
-                if (cur != null) return cur.gameObject;
+                if (cur != null && cur.gameObject.activeInHierarchy) return cur.gameObject;
             }
             return null;
         }
