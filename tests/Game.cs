@@ -152,6 +152,13 @@ namespace Tests
             return null;
         }
 
+        /// <summary>The withdrawal panel's row of the tier with that id.</summary>
+        public Transform Tier(string id)
+        {
+            Transform content = Find("Canvas/newHBTXObj/kuang/ScrollView/Viewport/Content").transform;
+            return Enumerable.Range(0, content.childCount).Select(content.GetChild).First(r => r.Find("txId").GetComponent<Text>().text == id);
+        }
+
         /// <summary>How many options are still shown.</summary>
         public int Options()
         {

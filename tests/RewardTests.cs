@@ -129,7 +129,7 @@ namespace Tests
                 PlayerPrefs.SetInt("level", 2);
                 game.Call("Canvas/gameObj", "hbtxBtnCB");
                 Transform content = game.Find("Canvas/newHBTXObj/kuang/ScrollView/Viewport/Content").transform;
-                Transform row = Enumerable.Range(0, content.childCount).Select(content.GetChild).First(r => r.Find("txId").GetComponent<Text>().text == "29");
+                Transform row = game.Tier("29");
                 Assert.True(row.Find("getBtn/finger").gameObject.activeSelf);
                 game.Tap(row.Find("getBtn"));
                 Assert.True(game.Active("Canvas/successTXObj"));
@@ -143,7 +143,7 @@ namespace Tests
                 Assert.Equal("通关数不足，请先完成任务", game.Text("NWLoading/Canvas/tip/Text"));
 
                 PlayerPrefs.SetInt("isBindWechat", 0);
-                game.Tap(Enumerable.Range(0, content.childCount).Select(content.GetChild).First(r => r.Find("txId").GetComponent<Text>().text == "26").Find("getBtn"));
+                game.Tap(game.Tier("26").Find("getBtn"));
                 Assert.True(game.Active("Canvas/wxtxloginObj"));
 
                 game.Tap("Canvas/newHBTXObj/kuang/bottom/fullgetBtn");

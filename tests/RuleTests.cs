@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using AnyThinkAds.Api;
@@ -123,11 +122,9 @@ namespace Tests
                 PlayerPrefs.SetInt("level", 5);
                 PlayerPrefsX.SetIntArray("txStateArr", new[] { -1 });
                 game.Call("Canvas/gameObj", "hbtxBtnCB");
-                Transform content = game.Find("Canvas/newHBTXObj/kuang/ScrollView/Viewport/Content").transform;
                 // the tier of 5 levels with 4 cleared is not ready; the one of 10 shows 4 of them
-                Func<string, Transform> row = id => Enumerable.Range(0, content.childCount).Select(content.GetChild).First(r => r.Find("txId").GetComponent<Text>().text == id);
-                Assert.Null(row("22").Find("getBtn").GetComponent<Image>().sprite);
-                Assert.Equal("40.00%", row("23").Find("loadingPre/progressNum").GetComponent<Text>().text);
+                Assert.Null(game.Tier("22").Find("getBtn").GetComponent<Image>().sprite);
+                Assert.Equal("40.00%", game.Tier("23").Find("loadingPre/progressNum").GetComponent<Text>().text);
             }
         }
 
