@@ -150,11 +150,10 @@ namespace UnityEngine
         public static T[] LoadAll<T>(string path) where T : Object
         {
             string root = AppContext.BaseDirectory;
-            while (root != null && !Directory.Exists(Path.Combine(root, "Assets", "Resources"))) root = Path.GetDirectoryName(root);
-            string folder = Path.Combine(root ?? "", "Assets", "Resources", path);
+            while (root != null && !Directory.Exists(Path.Combine(root, "Assets", "Resources", path))) root = Path.GetDirectoryName(root);
             List<T> found = new List<T>();
-            if (root == null || !Directory.Exists(folder)) return found.ToArray();
-            foreach (string file in Directory.GetFiles(folder))
+            if (root == null) return found.ToArray();
+            foreach (string file in Directory.GetFiles(Path.Combine(root, "Assets", "Resources", path)))
             {
                 if (!file.EndsWith(".meta")) found.Add((T)Load(path + "/" + Path.GetFileNameWithoutExtension(file), typeof(T)));
             }
