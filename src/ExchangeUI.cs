@@ -100,14 +100,14 @@ public class ExchangeUI : MonoBehaviour
         int topon_firm_id = callbackInfo.network_firm_id;
         //代码位ID TOPON
         string topon_placement_id = callbackInfo.network_placement_id;
-        //广告来源方clbackInfo价格 
-        double clbackInfo_price = callbackInfo.adsource_price;
+        //广告来源方价格
+        double adsource_price = callbackInfo.adsource_price;
         //预估收益（广告来源方抽成之后的价格）
         double forecast_price = callbackInfo.publisher_revenue;
         JsonData js = new JsonData();
         js["network_firm_id"] = topon_firm_id;
         js["network_placement_id"] = topon_placement_id;
-        js["adsource_price"] = clbackInfo_price;
+        js["adsource_price"] = adsource_price;
         js["publisher_revenue"] = forecast_price;
         WxApi.resultReward(0, js, (s) =>
         {
@@ -227,8 +227,8 @@ public class ExchangeUI : MonoBehaviour
         int topon_firm_id = callbackInfo.network_firm_id;
         //代码位ID TOPON
         string topon_placement_id = callbackInfo.network_placement_id;
-        //广告来源方clbackInfo价格 
-        double clbackInfo_price = callbackInfo.adsource_price;
+        //广告来源方价格
+        double adsource_price = callbackInfo.adsource_price;
         //预估收益（广告来源方抽成之后的价格）
         double forecast_price = callbackInfo.publisher_revenue;
         string reward_custom_data  = callbackInfo.reward_custom_data;
@@ -238,7 +238,7 @@ public class ExchangeUI : MonoBehaviour
         //广告位ID
         js["network_placement_id"] = topon_placement_id;
         //广告来源价格
-        js["adsource_price"] = clbackInfo_price;
+        js["adsource_price"] = adsource_price;
         //广告来源分成后的价格
         js["publisher_revenue"] = forecast_price;
         js["liudehua"] = reward_custom_data;

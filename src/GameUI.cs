@@ -429,8 +429,8 @@ public class GameUI : MonoBehaviour
     /// <summary>
     /// 引导 1.游戏引导 2.界面引导
     /// </summary>
-    /// <param name="flagg"></param>
-    private void Guide(int flagg)
+    /// <param name="step"></param>
+    private void Guide(int step)
     {
         //如果不是第一次进入游戏
         if (PlayerPrefs.GetInt("level", 1) != 1)
@@ -438,47 +438,47 @@ public class GameUI : MonoBehaviour
             return;
         }
         //表示答题结束
-        if (flagg == 4)
+        if (step == 4)
         {
-            RR();
+            HideFingerTips();
             return;
         }
-        string flag = "";
-        if (flagg == 0)
+        string character = "";
+        if (step == 0)
         {
-            flag = "春";
+            character = "春";
         }
-        else if (flagg == 1)
+        else if (step == 1)
         {
-            flag = "暖";
+            character = "暖";
         }
-        else if (flagg == 2)
+        else if (step == 2)
         {
-            flag = "花";
+            character = "花";
         }
-        else if (flagg == 3)
+        else if (step == 3)
         {
-            flag = "开";
+            character = "开";
         }
         for (int i = 0; i < content1.childCount; i++)
         {
-            if (content1.GetChild(i).Find("Text").GetComponent<Text>().text == flag)
+            if (content1.GetChild(i).Find("Text").GetComponent<Text>().text == character)
             {
-                RR();
+                HideFingerTips();
                 content1.GetChild(i).Find("fingerTip").gameObject.SetActive(true);
             }
         }
 
         for (int i = 0; i < content2.childCount; i++)
         {
-            if (content2.GetChild(i).Find("Text").GetComponent<Text>().text == flag)
+            if (content2.GetChild(i).Find("Text").GetComponent<Text>().text == character)
             {
-                RR();
+                HideFingerTips();
                 content2.GetChild(i).Find("fingerTip").gameObject.SetActive(true);
             }
         }
     }
-    private void RR()
+    private void HideFingerTips()
     {
         for (int i = 0; i < content1.childCount; i++)
         {

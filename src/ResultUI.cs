@@ -191,12 +191,12 @@ public class ResultUI : MonoBehaviour
         string network_placement_id = callbackInfo.network_placement_id;
         double adsource_price = callbackInfo.adsource_price;
         double publisher_revenue = callbackInfo.publisher_revenue;
-        LitJson.JsonData jsonD2 = new LitJson.JsonData();
-        jsonD2["network_firm_id"] = network_firm_id;
-        jsonD2["network_placement_id"] = network_placement_id;
-        jsonD2["adsource_price"] = adsource_price;
-        jsonD2["publisher_revenue"] = publisher_revenue;
-        WxApi.resultReward(0, jsonD2, (s) => {
+        LitJson.JsonData json = new LitJson.JsonData();
+        json["network_firm_id"] = network_firm_id;
+        json["network_placement_id"] = network_placement_id;
+        json["adsource_price"] = adsource_price;
+        json["publisher_revenue"] = publisher_revenue;
+        WxApi.resultReward(0, json, (s) => {
             Debug.Log("下一关视频广告参数:" + s.ToJson());
         });
     }

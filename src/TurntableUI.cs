@@ -138,13 +138,13 @@ public class TurntableUI : MonoBehaviour {
         Debug.Log("cccccccccccinfo:" + callbackInfo.reward_custom_data);
         Debug.Log("callbackInfo" + callbackInfo.network_firm_id.ToString() + ";" + callbackInfo.network_placement_id + ";" + callbackInfo.adsource_price.ToString() + ";" + callbackInfo.publisher_revenue.ToString());
 
-        WxApi.getReward(jsonData, (JsonData callbackData1) =>{
-            print("获奖:"+callbackData1);
+        WxApi.getReward(jsonData, (JsonData callbackData) =>{
+            print("获奖:"+callbackData);
             //抽奖抽到的下标，如果没有中奖就是最后一个
-            if(callbackData1["code"].ToString() == "0")
+            if(callbackData["code"].ToString() == "0")
             {
                 int tempIndex = 0;
-                if(callbackData1["data"]["activity_virtual_coin"].ToString()=="0")
+                if(callbackData["data"]["activity_virtual_coin"].ToString()=="0")
                 {
                     tempIndex = 6;
                 }
@@ -152,9 +152,9 @@ public class TurntableUI : MonoBehaviour {
                 {
                     for(int i = 0; i<WxApi.rewardListData.Count; i++)
                     {
-                        if(callbackData1["data"]["prize"]["name"].ToString() == WxApi.rewardListData[i]["name"].ToString())
+                        if(callbackData["data"]["prize"]["name"].ToString() == WxApi.rewardListData[i]["name"].ToString())
                         {
-                            print("name:"+callbackData1["data"]["prize"]["name"].ToString());
+                            print("name:"+callbackData["data"]["prize"]["name"].ToString());
                             tempIndex = i;
                             print("tempIndex:"+tempIndex);
                             break;
@@ -170,17 +170,17 @@ public class TurntableUI : MonoBehaviour {
 
                 isStart = true;
                 transform.Find("turntable").Find("table").DORotate(new Vector3(0, 0, 45*tempIndex+8*360), 3.0f, RotateMode.FastBeyond360);
-                if(callbackData1["data"]["activity_virtual_coin"].ToString()=="0")
+                if(callbackData["data"]["activity_virtual_coin"].ToString()=="0")
                 {
                     Invoke("Rec2", 3.0f);
                 }
                 else
                 {
-                    PlayerPrefs.SetInt("toReward", System.Convert.ToInt32(callbackData1["data"]["activity_virtual_coin"].ToString()));
+                    PlayerPrefs.SetInt("toReward", System.Convert.ToInt32(callbackData["data"]["activity_virtual_coin"].ToString()));
                     Invoke("Rec", 3.0f);
 
-                    int total = System.Convert.ToInt32(callbackData1["data"]["limit_info"]["total_num"].ToString());
-                    int use = System.Convert.ToInt32(callbackData1["data"]["limit_info"]["use_num"].ToString());
+                    int total = System.Convert.ToInt32(callbackData["data"]["limit_info"]["total_num"].ToString());
+                    int use = System.Convert.ToInt32(callbackData["data"]["limit_info"]["use_num"].ToString());
                     int cha = total - use;
                     Debug.Log("total:"+total.ToString() + "use:"+use.ToString() + "rest:"+cha.ToString());
                     PlayerPrefs.SetInt("tabletimes",cha);
@@ -195,7 +195,7 @@ public class TurntableUI : MonoBehaviour {
             }
             else
             {
-                NWLoading.instance.showTip(callbackData1["msg"].ToString());
+                NWLoading.instance.showTip(callbackData["msg"].ToString());
                 Invoke("tipHide", 1.0f);
             }
         });

@@ -25,9 +25,9 @@ public static class Utility
             return s1.Key.CompareTo(s2.Key);       //从小到大  
         });
         dic.Clear();
-        foreach (var VARIABLE in myList)
+        foreach (var pair in myList)
         {
-            dic.Add(VARIABLE.Key, VARIABLE.Value);
+            dic.Add(pair.Key, pair.Value);
         }
         return dic;
     }
@@ -52,9 +52,9 @@ public static class Utility
             return s2.Key.CompareTo(s1.Key);       //从大到小  
         });
         dic.Clear();
-        foreach (var VARIABLE in myList)
+        foreach (var pair in myList)
         {
-            dic.Add(VARIABLE.Key, VARIABLE.Value);
+            dic.Add(pair.Key, pair.Value);
         }
         return dic;
     }
@@ -71,9 +71,9 @@ public static class Utility
     public static string parseObjUrlPara(Dictionary<string, string> dic)
     {
         string objStr = "";
-        foreach (var VARIABLE in dic)
+        foreach (var pair in dic)
         {
-            objStr = objStr + VARIABLE.Key + "=" + VARIABLE.Value + "&";
+            objStr = objStr + pair.Key + "=" + pair.Value + "&";
         }
         objStr = objStr.Substring(0, objStr.Length - 1);//移除最后一个&
         return objStr;
@@ -87,9 +87,9 @@ public static class Utility
     {
         string objStr = "";
         Dictionary<string, object> dic = new Dictionary<string, object>(Newtonsoft.Json.JsonConvert.DeserializeObject<SortedDictionary<string, object>>(json));
-        foreach (var VARIABLE in dic)
+        foreach (var pair in dic)
         {
-            objStr = objStr + VARIABLE.Key + "=" + VARIABLE.Value?.ToString() + "&";
+            objStr = objStr + pair.Key + "=" + pair.Value?.ToString() + "&";
         }
         objStr = objStr.Substring(0, objStr.Length - 1);//移除最后一个&
         return objStr;

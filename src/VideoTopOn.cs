@@ -165,11 +165,11 @@ public class VideoTopOn : MonoBehaviour
     //视频是否准备
     public bool isReady()
     {
-        bool hasRrady = ATRewardedVideo.Instance.hasAdReady(mPlacementId_rewardvideo_all);
-        Debug.Log("Developer isReady video...." + hasRrady);
+        bool hasReady = ATRewardedVideo.Instance.hasAdReady(mPlacementId_rewardvideo_all);
+        Debug.Log("Developer isReady video...." + hasReady);
         string status = ATRewardedVideo.Instance.checkAdStatus(mPlacementId_rewardvideo_all);
         Debug.Log("Developer checkAdStatus video...." + status);
-        return hasRrady;
+        return hasReady;
     }
 
     //广告回调
@@ -215,14 +215,14 @@ public class VideoTopOn : MonoBehaviour
         public void onRewardedVideoAdPlayFail(string placementId, string code, string message)
         {
             //视频播放失败
-            ShowA("视频准备中，请重试");
+            ShowTipAndReload("视频准备中，请重试");
             Debug.Log("Developer onRewardedVideoAdPlayFail------code:" + code + "---message:" + message);
         }
         
         /// <summary>
         /// Shows the tip for 1 second, then reloads and hides it.
         /// </summary>
-        void ShowA(string str)
+        void ShowTipAndReload(string str)
         {
             NWLoading.instance.showTip(str);
             DOTween.To(() => timeCount, (a) => timeCount = a, 1, 1)
@@ -232,7 +232,7 @@ public class VideoTopOn : MonoBehaviour
                     NWLoading.instance.HideTip();
                 });
         }
-        void ShowB()
+        void HideTip()
         {
             NWLoading.instance.HideTip();
         }
@@ -332,7 +332,7 @@ public class VideoTopOn : MonoBehaviour
             {
                 // The tag is not cleared here, so the next rewarded close still goes to the same
                 // panel.
-                ShowA("需要观看完视频才可提现成功");
+                ShowTipAndReload("需要观看完视频才可提现成功");
             }
         }
 

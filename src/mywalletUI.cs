@@ -16,7 +16,7 @@ public class mywalletUI : MonoBehaviour
     private List<int> lList = new List<int>();
     private List<float> amountList = new List<float>();
     private List<int> txIdList = new List<int>();
-    private int iindex;
+    private int itemIndex;
 
     private void OnEnable()
     {
@@ -104,7 +104,7 @@ public class mywalletUI : MonoBehaviour
         SoundMgr._instance.PlaySound("Button");
         if (txStateList[index] == 1)
         {
-            iindex = index;
+            itemIndex = index;
             PlayerPrefs.SetString("sptj", "wxtxcommon");
             TopOn.instance.vidSce.showVideo();
         }
@@ -120,13 +120,13 @@ public class mywalletUI : MonoBehaviour
     /// </summary>
     public void jstxAward(ATCallbackInfo callbackInfo)
     {
-        WxApi.Withdraw(txIdList[iindex], (s) =>
+        WxApi.Withdraw(txIdList[itemIndex], (s) =>
         {
             if (s["code"].ToString() == "0")
             {
-                PlayerPrefs.SetFloat("txje", amountList[iindex]);
+                PlayerPrefs.SetFloat("txje", amountList[itemIndex]);
                 transform.parent.Find("successTXObj").gameObject.SetActive(true);
-                txStateList[iindex] = -1;
+                txStateList[itemIndex] = -1;
                 PlayerPrefsX.SetIntArray("txStateArr", txStateList.ToArray());
                 Sort();
             }

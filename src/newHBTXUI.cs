@@ -21,7 +21,7 @@ public class newHBTXUI : MonoBehaviour
     public List<int> txStateList = new List<int>();
     private List<int> txIdList = new List<int>();
 
-    int iindex;
+    int itemIndex;
 
     private void Awake()
     {
@@ -103,10 +103,10 @@ public class newHBTXUI : MonoBehaviour
         {
             TopOn.instance.vidSce.loadVideo();       //重新请求广告
         }
-        int vi1 = Convert.ToInt32(Utility.getValueWithKey("front_popup_chaping_chance"));
-        int rndCount1 = UnityEngine.Random.Range(1, 101);
+        int vi = Convert.ToInt32(Utility.getValueWithKey("front_popup_chaping_chance"));
+        int rndCount = UnityEngine.Random.Range(1, 101);
         float intTime = Convert.ToSingle(Utility.getValueWithKey("front_popup_chaping_time")) / 1000;
-        TopOn.instance.intSce.showInterstitialAd(vi1, rndCount1, intTime);
+        TopOn.instance.intSce.showInterstitialAd(vi, rndCount, intTime);
 
         moneyText.text = "￥" + (PlayerPrefs.GetInt("virtual_coin") / 100f).ToString("0.00");
         bottomProgress.GetComponent<Image>().fillAmount = (PlayerPrefs.GetInt("virtual_coin") / 100f) / 150f;
@@ -121,7 +121,7 @@ public class newHBTXUI : MonoBehaviour
         if ((PlayerPrefs.GetInt("virtual_coin") / 100f) / 150f >= 1)
         {
             PlayerPrefs.SetString("sptj", "fullhbtx");
-            Test();
+            TryWithdraw();
         }
         else
         {
@@ -133,7 +133,7 @@ public class newHBTXUI : MonoBehaviour
     /// <summary>
     /// 提现：150，新人红包
     /// </summary>
-    private void Test()
+    private void TryWithdraw()
     {
         if (WxApi.isBind == false)
         {
@@ -175,11 +175,11 @@ public class newHBTXUI : MonoBehaviour
     /// <param name="index"></param>
     private void ItemCB(int index)
     {
-        iindex = index;
+        itemIndex = index;
         if (txStateList[index] == 1)    //点击提现
         {
             PlayerPrefs.SetString("sptj", "newhbtxitem");
-            Test();
+            TryWithdraw();
         }
         else if (txStateList[index] == 0)   //通关数不足
         {
@@ -192,12 +192,12 @@ public class newHBTXUI : MonoBehaviour
     /// </summary>
     public void mfnewhbtxitemjl()
     {
-        int myLever = PlayerPrefs.GetInt("level", 1) - 1;
+        int myLevel = PlayerPrefs.GetInt("level", 1) - 1;
         int txId = 0;
         float amount = 0;
         for (int i = 0; i < content.childCount; i++)
         {
-            if (content.GetChild(i).Find("index").GetComponent<Text>().text == iindex.ToString())
+            if (content.GetChild(i).Find("index").GetComponent<Text>().text == itemIndex.ToString())
             {
                 txId = Convert.ToInt32(content.GetChild(i).Find("txId").GetComponent<Text>().text);
                 amount = Convert.ToSingle(content.GetChild(i).Find("amount").GetComponent<Text>().text.Replace("元", ""));
@@ -212,7 +212,7 @@ public class newHBTXUI : MonoBehaviour
                 PlayerPrefs.SetFloat("txje", amount);
 
                 transform.parent.Find("successTXObj").gameObject.SetActive(true);
-                txStateList[iindex] = -1;
+                txStateList[itemIndex] = -1;
                 int[] arr = new int[txStateList.Count];
                 for (int i = 0; i < txStateList.Count; i++)
                 {
@@ -238,14 +238,14 @@ public class newHBTXUI : MonoBehaviour
                 NWLoading.instance.showTip(s["msg"].ToString());
                 Invoke("hideSmallTip", 1f);
             }
-        }, myLever);
+        }, myLevel);
     }
     /// <summary>
     /// 150提现
     /// </summary>
     public void mffullhbtxjl()
     {
-        int myLever = PlayerPrefs.GetInt("level", 1) - 1;
+        int myLevel = PlayerPrefs.GetInt("level", 1) - 1;
         WxApi.Withdraw(26, (s) =>
         {
             if (s["code"].ToString() == "0")
@@ -259,7 +259,7 @@ public class newHBTXUI : MonoBehaviour
                 NWLoading.instance.showTip(s["msg"].ToString());
                 Invoke("hideSmallTip", 1f);
             }
-        }, myLever);
+        }, myLevel);
     }
 
     /// <summary>
