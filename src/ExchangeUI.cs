@@ -60,8 +60,8 @@ public class ExchangeUI : MonoBehaviour
                 kuang.Find("sp").Find("haveNum").GetComponent<Text>().text = PlayerPrefs.GetInt("voucher",0).ToString();
                 kuang.Find("sp").Find("needNum").GetComponent<Text>().text = "/" + WxApi.default_good["voucher"];
                 kuang.Find("sp").Find("peopleNum").GetComponent<Text>().text = "" + WxApi.default_good["check_user_num"] + "人正在努力收集中";
-                kuang.Find("sp").Find("progress").Find("progressBack").GetComponent<Image>().fillAmount = Convert.ToInt32(PlayerPrefs.GetInt("voucher", 0).ToString()) * 1.0f / Convert.ToInt32("" + WxApi.shopActivityGoodListData[i]["voucher"]);
-                kuang.Find("sp").Find("progress").Find("progressNum").GetComponent<Text>().text = (Convert.ToInt32(PlayerPrefs.GetInt("voucher", 0).ToString()) * 1.0f / Convert.ToInt32("" + WxApi.shopActivityGoodListData[i]["voucher"]) * 100).ToString("00.00") + "%";
+                kuang.Find("sp").Find("progress").Find("progressBack").GetComponent<Image>().fillAmount = PlayerPrefs.GetInt("voucher", 0) * 1.0f / Convert.ToInt32("" + WxApi.shopActivityGoodListData[i]["voucher"]);
+                kuang.Find("sp").Find("progress").Find("progressNum").GetComponent<Text>().text = (PlayerPrefs.GetInt("voucher", 0) * 1.0f / Convert.ToInt32("" + WxApi.shopActivityGoodListData[i]["voucher"]) * 100).ToString("00.00") + "%";
                 kuang.Find("spId").GetComponent<Text>().text = "" + WxApi.default_good["goods_id"];
 
             }

@@ -373,7 +373,7 @@ public class GameUI : MonoBehaviour
 
     public void myMoneyInit()
     {
-        float money = (float)PlayerPrefs.GetFloat("cash");
+        float money = PlayerPrefs.GetFloat("cash");
         transform.Find("top").Find("hb").Find("moneyText").GetComponent<Text>().text = money.ToString("0.00") + "元";
     }
     /// <summary>

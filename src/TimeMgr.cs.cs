@@ -17,8 +17,8 @@ public class TimeMgr : MonoBehaviour
     
         if (PlayerPrefs.GetInt("FirstValueGet") == 0)
         {
-            PowerMgr.Main.mainVitality = (PowerMgr.Main.mainVitalityMax);
-            PowerMgr.Main.getVitalityTime = (System.DateTime.Now.ToString(""));
+            PowerMgr.Main.mainVitality = PowerMgr.Main.mainVitalityMax;
+            PowerMgr.Main.getVitalityTime = System.DateTime.Now.ToString("");
             PlayerPrefs.SetInt("FirstValueGet", 1);
             PlayerPrefs.Save();
         }

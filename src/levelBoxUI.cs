@@ -27,10 +27,10 @@ public class levelBoxUI : MonoBehaviour
         jd["network_placement_id"] = network_placement_id;
         jd["adsource_price"] = adsource_price;
         jd["publisher_revenue"] = publisher_revenue;
-        WxApi.resultReward(0, jd, new System.Action<LitJson.JsonData>((LitJson.JsonData s) =>
+        WxApi.resultReward(0, jd, (s) =>
         {
             Debug.Log("红包奖励广告参数:" + s.ToJson());
-        }));
+        });
         int levelIndex = 0;
         int currentLevel = PlayerPrefs.GetInt("level", 1);
         for (int i = 0; i < Utility.levelList.Count; i++)

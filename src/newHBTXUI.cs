@@ -156,7 +156,7 @@ public class newHBTXUI : MonoBehaviour
                 mfnewhbtxitemjl();
             }
         }
-        else if (vi > rndCount && vi > rndCount)
+        else if (vi > rndCount)
         {
             if (PlayerPrefs.GetString("sptj", "null") == "fullhbtx")
             {
