@@ -8,7 +8,7 @@ public class TimeCouting : MonoBehaviour
     void Update()
     {
         transform.Find("powerNumText").GetComponent<Text>().text = PowerMgr.Main.mainVitality.ToString();
-        if (PowerMgr.Main.mainVitality < 3)
+        if (PowerMgr.Main.mainVitality < PowerMgr.Main.mainVitalityMax)
         {
             transform.Find("powerTimeText").gameObject.SetActive(true);
             transform.Find("powerTimeText").GetComponent<Text>().text = string.Format("{0:mm\\:ss}", new TimeSpan(0, 10, 0).Subtract(PowerMgr.Main.nextVitalityRestoreTime));

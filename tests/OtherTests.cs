@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 20-27: settings, ads, sound, tips, PlayerPrefsX, Utility, text and motion helpers, the
+    /// <summary>Settings, ads, sound, tips, PlayerPrefsX, Utility, text and motion helpers, the
     /// download client.</summary>
     public class OtherTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 6-11: a level, removing an option, cash and fragment options, vitality and bubbles,
+    /// <summary>A level, removing an option, cash and fragment options, vitality and bubbles,
     /// the red-packet button, the result and the next level.</summary>
     public class PlayTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 12-19: coin reward, wheel, jigsaw exchange, withdrawals, wallet, newcomer rewards,
+    /// <summary>Coin reward, wheel, jigsaw exchange, withdrawals, wallet, newcomer rewards,
     /// sign-in, tasks.</summary>
     public class RewardTests
     {

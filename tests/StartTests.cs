@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 1-5: start-up, update, WeChat login, real-name, device report.</summary>
+    /// <summary>Start-up, update, WeChat login, real-name, device report.</summary>
     public class StartTests
     {
         [Fact]
